@@ -213,12 +213,12 @@ public class HomeGUI : GUIBase {
 	}
 	
 	/// <summary>
-	/// The Start state with the main menu hidden marks a race that has just ended. This block
+	/// The Menu state with the main menu hidden marks a race that has just ended. This block
 	/// restores the menu once, because it reactivates goMainMenu and so fails its own test on later
 	/// frames.
 	/// </summary>
 	protected override void Update() {
-		if(gm.gameState == GameManager.GameStates.Start && !goMainMenu.activeSelf) {
+		if(gm.gameState == GameManager.GameStates.Menu && !goMainMenu.activeSelf) {
 			if(goStartCounter.activeSelf) {
 				goStartCounter.SetActive(false);
 			}
@@ -270,7 +270,7 @@ public class HomeGUI : GUIBase {
 			else if(goShopNoteDialog.activeSelf) {
 				ExitShopNote();
 			}
-			else if(gm.gameState == GameManager.GameStates.Start) {
+			else if(gm.gameState == GameManager.GameStates.Menu) {
 				Application.Quit();		
 			} else {
 				gm.gameState = GameManager.GameStates.Menu;							
@@ -334,7 +334,7 @@ public class HomeGUI : GUIBase {
 			ps.SwapTrack();
 			
 			return false;
-		} else if(gm.gameState == GameManager.GameStates.Start) {
+		} else if(gm.gameState == GameManager.GameStates.Menu) {
 			return true;	
 		} else {
 			return base.CheckButtonDown(pos);
@@ -449,6 +449,11 @@ public class HomeGUI : GUIBase {
 	
 	void ActivateTrack1()
 	{
+		goPlayer.SetActive(true);
+		// Enemies from index 3 on are queued by the lap challenge and join later.
+		for(int i=0; i<3; i++) {
+			goEnemys[i].SetActive(true);
+		}
 	}
 
 	void ActivateSelectedTrack()
@@ -499,6 +504,7 @@ public class HomeGUI : GUIBase {
 			InGameGos(false);
 			gm.gameState = GameManager.GameStates.StartCounting;
 			trackControls[GameManager.Instance.SelectedTrack-1].ResetGame();
+			ActivateSelectedTrack();
 			goHelpTxt.SetActive(true);
 			goMainMenu.SetActive(false);
 			goGameMenu.SetActive(true);
@@ -689,9 +695,12 @@ public class HomeGUI : GUIBase {
 	}
 	
 	/// <summary>
-	/// Empty here, so the challenge steps in SetTrack1Challenge do not run from Update.
+	/// Steps the lap challenge of the selected track; only track 1 has one.
 	/// </summary>
 	void SetChallenge() {
+		if(gm.SelectedTrack == 1) {
+			SetTrack1Challenge();
+		}
 	}
 	
 	//Track1 (Level 1) Challenge
