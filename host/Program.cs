@@ -40,6 +40,8 @@ public static class Program
 	public static void Start( bool demo2 )
 	{
 		quit = false;
+		// The phone's screen.
+		UnityEngine.Screen.SetResolution( 1280, 720, true );
 		SceneManager.NewScene();
 		Scenes.Home = null;
 		if( demo2 )

@@ -142,8 +142,10 @@ public static class Scenes
 
 		AudioClip button = Clip( "button", 0.2f ), menuMusic = Clip( "menu", 60f ), playMusic = Clip( "play", 60f );
 		AudioManager audio = Make( "AudioManager" ).AddComponent<AudioSource>().gameObject.AddComponent<AudioManager>();
-		audio.pooledObject = Make( "PooledAudio", null, 0, 0, 0, false );
+		// The pool's prefab: an asset, so it outlives the scene.
+		audio.pooledObject = Make( "PooledAudio" );
 		audio.pooledObject.AddComponent<AudioSource>();
+		UnityEngine.Object.DontDestroyOnLoad( audio.pooledObject );
 		audio.clips = new[] { button };
 
 		GameObject music = Make( "GameMusic" );
@@ -295,14 +297,13 @@ public static class Scenes
 		home.trPath2 = Lane( "Path2", 6.6f );
 		AudioClip round = Clip( "riderRound", 0.5f );
 		home.goPlayer = Add<PlayerScript>( "Player", null, 0, 0, 0, false ).gameObject;
-		home.goPlayer.GetComponent<PlayerScript>().startT = 0.2f;
 		home.goPlayer.GetComponent<PlayerScript>().acRoundAudio = round;
 		home.goEnemys = new GameObject[6];
 		AudioClip[] switchAudio = { Clip( "switch", 0.3f ) };
 		for( int i = 0; i < 6; i++ )
 		{
 			EnemyScript enemy = Add<EnemyScript>( "Enemy" + i, null, 0, 0, 0, false );
-			enemy.startT = i < 3 ? 0.5f - i * 0.1f : 0f;
+			enemy.startT = i < 3 ? 0.6f - i * 0.05f : 0f;
 			enemy.goNext = i > 0 ? home.goEnemys[i - 1] : null;
 			enemy.audioSwitch = switchAudio;
 			enemy.acRoundAudio = round;

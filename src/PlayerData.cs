@@ -121,7 +121,7 @@ public class PlayerData : ISerializable
                 {
                     for (int i = 0; i < _trackScores.Length; i++)
                     {
-                        SetTrackScore(i, 0);
+                        InitTrackScore(i);
                     }
                 }
             }

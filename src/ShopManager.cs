@@ -17,10 +17,6 @@ public class ShopManager : MonoBehaviour {
 	public GameObject goSettingsAdFreeBtn;
 
 	void Awake() {
-		if(_instance != null && _instance != this) {
-			Destroy(gameObject);
-			return;
-		}
 		_instance = this;
 	}
 

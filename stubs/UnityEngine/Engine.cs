@@ -21,7 +21,7 @@ namespace UnityEngine
 		}
 	}
 
-	public enum TouchPhase { Began, Moved, Stationary, Ended, Canceled }
+	public enum TouchPhase { Began, Moved, Ended }
 
 	public enum KeyCode { Escape }
 
@@ -241,20 +241,21 @@ namespace UnityEngine
 	// Labels drawn in OnGUI; a label that was not on screen the frame before is printed.
 	public static class GUI
 	{
-		static HashSet<string> shown = new HashSet<string>(), drawing = new HashSet<string>();
+		static HashSet<string> before = new HashSet<string>(), drawn = new HashSet<string>();
 
-		public static string[] labels { get { return shown.ToArray(); } }
+		// The labels of the last OnGUI pass.
+		public static string[] labels { get { return drawn.ToArray(); } }
 
 		public static void Label( Rect position, string text )
 		{
-			if( drawing.Add( text ) && !shown.Contains( text ) )
+			if( drawn.Add( text ) && !before.Contains( text ) )
 				Console.WriteLine( "[gui] " + text );
 		}
 
 		internal static void NewFrame()
 		{
-			shown = drawing;
-			drawing = new HashSet<string>();
+			before = drawn;
+			drawn = new HashSet<string>();
 		}
 	}
 

@@ -139,14 +139,9 @@ namespace UnityEngine
 			foreach( MonoBehaviour mb in components.OfType<MonoBehaviour>().ToArray() )
 				mb.Message( methodName, value );
 		}
-
-		public void SendMessage( string methodName )
-		{
-			SendMessage( methodName, null, SendMessageOptions.DontRequireReceiver );
-		}
 	}
 
-	public enum SendMessageOptions { RequireReceiver, DontRequireReceiver }
+	public enum SendMessageOptions { DontRequireReceiver }
 
 	public class Component : Object
 	{
