@@ -199,6 +199,10 @@ public class JobTests
 		Assert.Null( Game.Find( "Connecting" ) );
 		Game.Run( "tap ShopBuyAdFreeBtn" );
 		Assert.Equal( "Unable to make purchase.\nPlease try again", Game.Text( "Note" ) );
+		GameObject restore = home.goDialogs[2].GetComponent<AdFreeDlg>().goRestoreBtn;
+		restore.SetActive( true );
+		Game.Run( "tap RestoreAdFreeBtn" );
+		Assert.Equal( "Restore failed!\nPlease try again!", Game.Text( "Note" ) );
 		Game.Run( "tap ShopContinueBtn", "wait 2" );
 		Assert.False( home.goDialogs[2].activeSelf );
 
@@ -207,6 +211,9 @@ public class JobTests
 		Assert.Equal( "Already Purchased.\nThank you!", Game.Text( "Note" ) );
 		Assert.True( gm.gamePrefs.Player.AdFree );
 		Assert.False( home.goAdFreeBtn.activeSelf );
+		restore.SetActive( true );
+		Game.Run( "tap RestoreAdFreeBtn" );
+		Assert.Equal( "Restore succeeded.\nThank you!", Game.Text( "Note" ) );
 
 		home = Game.Start();
 		OnePF.OpenIAB.SetOwned( "sku_ad_free" );
@@ -227,8 +234,13 @@ public class JobTests
 		Assert.False( home.goDialogs[0].activeSelf );
 
 		gm.gameState = States.Killed;
+		gm.gamePrefs.Player.SetScore( 5 );
 		Game.Run( "tap SettingsBtn", "wait 1" );
 		Assert.True( home.goDialogs[0].activeSelf );
+		Game.Run( "tap RateBtn", "tap GPlusSignOutBtn" );
+		Assert.Contains( "[url] market://details?id=com.ixdano.grandparally", Game.Output );
+		Assert.False( gm.Authenticated );
+		Assert.False( home.goSettingsGSignOut.activeSelf );
 		Game.Touch( "MusicBtn", TouchPhase.Began );
 		Assert.Equal( 0.98f, Game.Find( "MusicBtn" ).transform.localScale.x );
 		Game.Touch( "MusicBtn", TouchPhase.Ended );
@@ -248,6 +260,10 @@ public class JobTests
 		Assert.False( home.goDialogs[1].activeSelf );
 		Game.Run( "tap SettingsExitBtn", "wait 2" );
 		Assert.False( home.goDialogs[0].activeSelf );
+		Game.Run( "tap GPlusSignInBtn", "tap LeaderboardBtn", "tap AchievementsBtn" );
+		Assert.True( gm.Authenticated );
+		Assert.Contains( "[social] leaderboards shown", Game.Output );
+		Assert.Contains( "[social] achievements shown", Game.Output );
 
 		Game.Run( "tap PlayButton" );
 		Assert.Equal( States.StartCounting, gm.gameState );
