@@ -15,7 +15,9 @@ namespace UnityEngine
 
 		public static GameObject Instantiate( GameObject original )
 		{
+			// Built inactive, so that it wakes (if the original is active) only once it is whole.
 			GameObject copy = new GameObject( original.name + "(Clone)" );
+			copy.SetActive( false );
 			copy.tag = original.tag;
 			copy.layer = original.layer;
 			copy.transform.localPosition = original.transform.localPosition;
