@@ -90,6 +90,9 @@ public static class Program
 			case "wait":
 				Frames( float.Parse( words[1], System.Globalization.CultureInfo.InvariantCulture ) );
 				break;
+			case "pause":
+				SceneManager.Pause();
+				break;
 			case "quit":
 				Application.Quit();
 				break;
@@ -97,15 +100,32 @@ public static class Program
 				seen = Screen();
 				foreach( var entry in seen )
 					Console.WriteLine( entry.Key + ": " + entry.Value );
+				Riders();
 				return;
 			default:
-				Console.WriteLine( "commands: click NAME [N], tap [OBJECT], back, wait SECONDS, quit, show" );
+				Console.WriteLine( "commands: click NAME [N], tap [OBJECT], back, wait SECONDS, pause, quit, show" );
 				return;
 		}
 		Dictionary<string, string> now = Screen();
 		foreach( var entry in now.Where( e => !seen.TryGetValue( e.Key, out string v ) || v != e.Value ) )
 			Console.WriteLine( entry.Key + ": " + entry.Value );
 		seen = now;
+	}
+
+	// Grandpa's and each active opponent's lane (1 with the body at +lane distance, 2 at -) and
+	// place on the lap.
+	static void Riders()
+	{
+		if( Scenes.Home == null || !Scenes.Home.grandpa.gameObject.activeInHierarchy )
+			return;
+		Rider( "Grandpa", Scenes.Home.grandpa.trBody, Scenes.Home.grandpa.tweenInterpolator );
+		foreach( OpponentCtrl o in UnityEngine.Object.FindObjectsOfType<OpponentCtrl>() )
+			Rider( o.gameObject.name, o.trBody, o.tweenInterpolator );
+	}
+
+	static void Rider( string name, Transform body, WhiteCat.TweenInterpolator tween )
+	{
+		Console.WriteLine( name + ": lane " + ( body.localPosition.x >= 0 ? 1 : 2 ) + " at " + tween.normalizedTime.ToString( "0.00", System.Globalization.CultureInfo.InvariantCulture ) );
 	}
 
 	// The game state, the open dialogs, and every active Text and TextMesh with its text.

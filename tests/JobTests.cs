@@ -307,7 +307,7 @@ public class JobTests
 		Assert.Equal( 3, again.SelectedTrack );
 
 		prefs.Player.SetTrackScore( 0, 4 );
-		Scenes.Home.gameObject.SendMessage( "OnApplicationPause", true, SendMessageOptions.DontRequireReceiver );
+		Game.Run( "pause" );
 		Assert.Equal( 4, Game.Restart().gamePrefs.Player.GetTrackScore( 0 ) );
 
 		gm.InitializeGamePrefs();
