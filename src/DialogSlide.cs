@@ -178,7 +178,7 @@ public class DialogSlide : MonoBehaviour {
 				srBackground.color = bgColor;
 			}else{
 				bgFadionOut = false;
-				if(goMsgReceiver != null)
+				if(sendSlideOutMsg && !slidingOut && goMsgReceiver != null)
 					goMsgReceiver.SendMessage("OnSlidingOutEnd", gameObject, SendMessageOptions.DontRequireReceiver);
 				
 				if(!slidingOut && disableObjAfterSlideOut){
@@ -249,7 +249,7 @@ public class DialogSlide : MonoBehaviour {
 					
 					slidingOut = false;
 					
-					if(sendSlideOutMsg && goMsgReceiver != null)
+					if(sendSlideOutMsg && (!bgFadionOut || disableObjAfterSlideOut) && goMsgReceiver != null)
 						goMsgReceiver.SendMessage("OnSlidingOutEnd", gameObject, SendMessageOptions.DontRequireReceiver);
 					
 					if(disableObjAfterSlideOut){

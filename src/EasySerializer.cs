@@ -42,9 +42,12 @@ public class EasySerializer{
 		
 		bFormatter.Binder = new VersionDeserializationBinder();
 
-		System.Object obj = bFormatter.Deserialize(stream);
-		
-		stream.Close();
+		System.Object obj;
+		try{
+			obj = bFormatter.Deserialize(stream);
+		}finally{
+			stream.Close();
+		}
 
 		
 		return obj;

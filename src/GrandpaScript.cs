@@ -131,6 +131,9 @@ public class GrandpaScript : MonoBehaviour
 				mainMenuSwapLineTime = Random.Range( 2.0f, 5.0f );
 				SwapTrack();
 			}
+
+			if( swapping )
+				Swapping();
 		}
 
 		if( gm.gameState == GameManager.GameStates.Play )
