@@ -41,7 +41,7 @@ public class AudioManager : MonoBehaviour {
 		pooledObjects = new List<GameObject>();
 
 		for(int i=0; i < pooledAmount; i++){
-			GameObject obj = (GameObject)Instantiate(pooledObject);
+			GameObject obj = Instantiate(pooledObject);
 			obj.transform.parent = transform;
 			obj.SetActive(true);
 			pooledObjects.Add (obj);
@@ -68,7 +68,7 @@ public class AudioManager : MonoBehaviour {
 				}
 				
 				if(willGrow){
-					GameObject obj = (GameObject)Instantiate(pooledObject);
+					GameObject obj = Instantiate(pooledObject);
 					obj.transform.parent = transform;
 					pooledObjects.Add (obj);
 					obj.transform.position = pos;
@@ -95,7 +95,7 @@ public class AudioManager : MonoBehaviour {
 				}
 				
 				if(willGrow){
-					GameObject obj = (GameObject)Instantiate(pooledObject);
+					GameObject obj = Instantiate(pooledObject);
 					obj.transform.parent = transform;
 					pooledObjects.Add (obj);
 					obj.transform.position = Vector3.zero;
@@ -123,7 +123,7 @@ public class AudioManager : MonoBehaviour {
 				}
 				
 				if(willGrow){
-					GameObject obj = (GameObject)Instantiate(pooledObject);
+					GameObject obj = Instantiate(pooledObject);
 					obj.transform.parent = transform;
 					pooledObjects.Add (obj);
 					obj.transform.position = Vector3.zero;
@@ -151,7 +151,7 @@ public class AudioManager : MonoBehaviour {
 				}
 				
 				if(willGrow){
-					GameObject obj = (GameObject)Instantiate(pooledObject);
+					GameObject obj = Instantiate(pooledObject);
 					obj.transform.parent = transform;
 					pooledObjects.Add (obj);
 					obj.transform.position = pos;

@@ -33,8 +33,8 @@ public class CameraScript: MonoBehaviour {
 		
 		if(screenWidth < 1024){
 			Vector3 scale = goGameDisplay.transform.localScale;
-			scale.x = (float)screenWidth / 1024f;
-			scale.y = (float)screenWidth / 1024f;
+			scale.x = screenWidth / 1024f;
+			scale.y = screenWidth / 1024f;
 			goGameDisplay.transform.localScale = scale;
 		}
 
