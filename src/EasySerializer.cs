@@ -69,15 +69,11 @@ sealed public class VersionDeserializationBinder : SerializationBinder {
 	public override Type BindToType(string assemblyName, string typeName){
 		
 		if (!string.IsNullOrEmpty(assemblyName) && !string.IsNullOrEmpty(typeName)) { 
-			Type typeToDeserialize = null; 
-			
 			String exeAssembly = Assembly.GetExecutingAssembly().FullName; 
 			
 			
 			// The following line of code returns the type. 
-			typeToDeserialize = Type.GetType(String.Format("{0}, {1}", typeName, exeAssembly));
-			
-			return typeToDeserialize;
+			return Type.GetType(String.Format("{0}, {1}", typeName, exeAssembly));
 		}
 		
 		return null;

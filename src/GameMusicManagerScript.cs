@@ -15,10 +15,8 @@ public class GameMusicManagerScript : MonoBehaviour {
 			if(goSound.GetComponent<AudioSource>().clip == null
 				|| (goSound.GetComponent<AudioSource>().clip.name != NewMusic.name)){
 				
-				GameMusicScript gms = goSound.GetComponent<GameMusicScript>();
-				
-				if(gms != null){
-					gms.ChangeAudioTrack(NewMusic);
+				if(gameMusicScript != null){
+					gameMusicScript.ChangeAudioTrack(NewMusic);
 				}
 			}
 		}
