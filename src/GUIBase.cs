@@ -242,11 +242,11 @@ public class GUIBase : MonoBehaviour
 	{
 		if( GameManager.Instance.gamePrefs.Settings.MusicOn )
 		{
-			txtMusic.text = "Music ON";
+			txtMusic.text = Strings.MusicOn;
 		}
 		else
 		{
-			txtMusic.text = "Music OFF";
+			txtMusic.text = Strings.MusicOff;
 		}
 	}
 
@@ -254,11 +254,11 @@ public class GUIBase : MonoBehaviour
 	{
 		if( GameManager.Instance.gamePrefs.Settings.AudioOn )
 		{
-			txtAudio.text = "Audio ON";
+			txtAudio.text = Strings.AudioOn;
 		}
 		else
 		{
-			txtAudio.text = "Audio OFF";
+			txtAudio.text = Strings.AudioOff;
 		}
 	}
 
