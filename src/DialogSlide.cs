@@ -42,7 +42,7 @@ public class DialogSlide : MonoBehaviour {
 	public AudioClip slideAudio;
 
 	private bool bgFadingIn;
-	private bool bgFadionOut;
+	private bool bgFadingOut;
 
 	private SpriteRenderer srBackground;
 	private Color bgColor;
@@ -73,7 +73,7 @@ public class DialogSlide : MonoBehaviour {
 		
 			
 			CheckDirection();
-			bgFadionOut = false;
+			bgFadingOut = false;
 			
 			goObjToMove.transform.localPosition = startPos;
 			iterate = overAmount;
@@ -116,8 +116,8 @@ public class DialogSlide : MonoBehaviour {
 
 			if(goBackground != null){
 				srBackground = goBackground.GetComponent<SpriteRenderer>();
-				bgFadionOut = true;
-			}else bgFadionOut = false;
+				bgFadingOut = true;
+			}else bgFadingOut = false;
 			
 		}
 		
@@ -171,13 +171,13 @@ public class DialogSlide : MonoBehaviour {
 			}
 		}
 		
-		if(bgFadionOut){
+		if(bgFadingOut){
 			bgColor = srBackground.color;
 			if(bgColor.a > 0.05f){
 				bgColor.a = Mathf.Lerp(bgColor.a, 0, Time.deltaTime*backgroundFadingSpeed);
 				srBackground.color = bgColor;
 			}else{
-				bgFadionOut = false;
+				bgFadingOut = false;
 				if(sendSlideOutMsg && !slidingOut && goMsgReceiver != null)
 					goMsgReceiver.SendMessage("OnSlidingOutEnd", gameObject, SendMessageOptions.DontRequireReceiver);
 				
@@ -249,7 +249,7 @@ public class DialogSlide : MonoBehaviour {
 					
 					slidingOut = false;
 					
-					if(sendSlideOutMsg && (!bgFadionOut || disableObjAfterSlideOut) && goMsgReceiver != null)
+					if(sendSlideOutMsg && (!bgFadingOut || disableObjAfterSlideOut) && goMsgReceiver != null)
 						goMsgReceiver.SendMessage("OnSlidingOutEnd", gameObject, SendMessageOptions.DontRequireReceiver);
 					
 					if(disableObjAfterSlideOut){

@@ -37,7 +37,7 @@ public class GrandpaScript : MonoBehaviour
 	public TweenInterpolator tweenInterpolator;
 
 	private Quaternion originalLocalRotation;
-	private Vector3 grandpalocalPosition;
+	private Vector3 grandpaLocalPosition;
 	private float slideTime = 0;
 	private float slideFrom;
 	private float slideTo;
@@ -53,7 +53,7 @@ public class GrandpaScript : MonoBehaviour
 		anim.SetBool("Run", false );
 		anim.SetBool("Killed", false );
 		originalLocalRotation = trBody.localRotation;
-		grandpalocalPosition = trBody.localPosition;
+		grandpaLocalPosition = trBody.localPosition;
 		gm = GameManager.Instance;
 	}
 
@@ -184,9 +184,9 @@ public class GrandpaScript : MonoBehaviour
 			trBody.localRotation = Quaternion.Euler( 90, angle, 0 );
 		}
 
-		grandpalocalPosition.x = Utility.Interpolate( slideFrom, slideTo, slideTime, Interpolation.EaseInEaseOut );
+		grandpaLocalPosition.x = Utility.Interpolate( slideFrom, slideTo, slideTime, Interpolation.EaseInEaseOut );
 
-		trBody.localPosition = grandpalocalPosition;
+		trBody.localPosition = grandpaLocalPosition;
 	}
 
 	/// <summary>
@@ -271,8 +271,8 @@ public class GrandpaScript : MonoBehaviour
 		currentTrack = 2;
 		swapping = false;
 
-		grandpalocalPosition.x = -lineChangeDistance;
-		trBody.localPosition = grandpalocalPosition;
+		grandpaLocalPosition.x = -lineChangeDistance;
+		trBody.localPosition = grandpaLocalPosition;
 		trBody.localRotation = originalLocalRotation;
 		homeGUI.UpdateLapCount( trackCount );
 
