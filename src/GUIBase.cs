@@ -27,8 +27,6 @@ public class GUIBase : MonoBehaviour
 	private Dictionary<GUISettings.DialogId, GameObject>	sceneDialogs;					
 	private List<GameObject>								sceneDialogsCloseOrder;
 
-	private static Dictionary<string, int> lg;
-
 
 	protected virtual void Start()
 	{		

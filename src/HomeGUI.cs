@@ -103,11 +103,6 @@ public class HomeGUI : GUIBase {
 	private int updatedLap; // laps have already been used for this challange
 
 	/// <summary>
-	/// Never assigned or read in this class.
-	/// </summary>
-	static Dictionary<string, int> lh;
-
-	/// <summary>
 	/// Registers both lane paths with Spline before any Oldster is enabled, since Oldster.OnEnable
 	/// reads Spline.path1 and path2 to place itself.
 	/// </summary>
