@@ -7,7 +7,7 @@ using Xunit;
 using States = GameManager.GameStates;
 
 /// <summary>
-/// One test for each job in JOBS.md, through the home scene as the host builds and runs it.
+/// One test for each thing the game does, through the home scene as the host builds and runs it.
 /// </summary>
 public class JobTests
 {
