@@ -382,15 +382,15 @@ public class JobTests
 		AudioManager audio = AudioManager.Instance;
 		int pool = audio.maxCount;
 		for( int i = 0; i <= pool; i++ )
-			audio.PlayClip( 0 );
+			audio.PlayClip( AudioManager.AudioSX.Button );
 		Assert.Equal( pool + 1, audio.maxCount );
 		audio.PlayClipAtPoint( home.acSwap, new Vector3( 1, 2, 0 ) );
 		Assert.Contains( UnityEngine.Object.FindObjectsOfType<AudioSource>(), s => s.isPlaying && s.clip == home.acSwap && s.transform.position.y == 2 );
 
 		gm.gamePrefs.Settings.ToggleAudio();
 		Game.Run( "wait 2" );
-		audio.PlayClip( 0 );
-		audio.PlayClipAtPoint( 0, Vector3.zero );
+		audio.PlayClip( AudioManager.AudioSX.Button );
+		audio.PlayClipAtPoint( AudioManager.AudioSX.Button, Vector3.zero );
 		Assert.DoesNotContain( UnityEngine.Object.FindObjectsOfType<AudioSource>(), s => s.isPlaying && s.gameObject != Game.Find( "GameMusic" ) );
 
 		home.gameMusicManager.ChangeMusic( home.acPlay );
